@@ -480,24 +480,36 @@ public class RandomMode : MonoBehaviour
 	}
 }
 
-public struct Ints2 {
+public struct IntVector2 {
 	public int x;
 	public int y;
 	
-	public Ints2(int x_, int y_) {
+	public static readonly IntVector2 Zero = new IntVector2(0, 0);
+	
+	public IntVector2(int x_, int y_) {
 		x = x_;
 		y = y_;
 	}
+	
+	public float Distance(IntVector2 other) {
+		float dx = x - other.x;
+		float dy = y - other.y;
+		return Mathf.Sqrt(dx * dx + dy * dy);
+	}
 }
 
-public struct Ints3 {
+public struct IntVector3 {
 	public int x;
 	public int y;
 	public int z;
 	
-	public Ints3(int x_, int y_, int z_) {
+	public IntVector3(int x_, int y_, int z_) {
 		x = x_;
 		y = y_;
 		z = z_;
+	}
+	
+	public static implicit operator Vector3(IntVector3 point) {
+		return new Vector3(point.x, point.y, point.z);
 	}
 }

@@ -203,7 +203,7 @@ namespace Cyrivan.OptionNs
 			Resolution res = Resolutions[resIndex];
 			Screen.SetResolution(res.width, res.height, FullScreen, res.refreshRate);
 
-			QualitySettings.vSyncCount = VerticalSync;
+			QualitySettings.vSyncCount = VerticalSync ? 1 : 0;
 			// The stored value is an exponent: 1 gives 2, 2 gives 4.
 			QualitySettings.antiAliasing = 1 << (int)AntiAlising;
 			QualitySettings.masterTextureLimit = (int)TextureQuality;
