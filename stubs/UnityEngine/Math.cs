@@ -28,6 +28,8 @@ namespace UnityEngine
 			this.z = z;
 		}
 
+		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
+
 		public static Vector3 zero
 		{
 			get { return new Vector3(0f, 0f, 0f); }
