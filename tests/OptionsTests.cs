@@ -61,6 +61,7 @@ namespace Cyrivan.Tests
 		[Fact]
 		public void FirstRunDefaultsThenAppliedValuesLoadBack()
 		{
+			CultureInfo.CurrentUICulture = new CultureInfo("en-US");
 			OptionsMgr options = FirstRun();
 			Assert.Equal(1, (int)options.Resolution);
 			Assert.Equal(1920, Screen.width);
