@@ -12,11 +12,13 @@ public class SqliteDataReader
 	private static readonly FieldInfo sConnectionField = typeof(SQLiteCommand).GetField("_conn", BindingFlags.NonPublic | BindingFlags.Instance);
 
 	private SQLiteCommand _command;
+	private SQLitePCL.sqlite3 _handle;
 	private SQLitePCL.sqlite3_stmt _statement;
 
 	public void SetCmd(SQLiteCommand cmd)
 	{
 		_command = cmd;
+		_handle = ((SQLiteConnection)sConnectionField.GetValue(cmd)).Handle;
 	}
 
 	/// <summary>
@@ -24,16 +26,15 @@ public class SqliteDataReader
 	/// </summary>
 	public bool Read()
 	{
-		SQLitePCL.sqlite3 handle = ((SQLiteConnection)sConnectionField.GetValue(_command)).Handle;
 		if (_statement == null)
-			_statement = SQLite3.Prepare2(handle, _command.CommandText);
+			_statement = SQLite3.Prepare2(_handle, _command.CommandText);
 		SQLite3.Result result = SQLite3.Step(_statement);
 		if (result == SQLite3.Result.Row)
 			return true;
 		SQLite3.Finalize(_statement);
 		_statement = null;
 		if (result != SQLite3.Result.Done)
-			throw SQLiteException.New(result, SQLite3.GetErrmsg(handle));
+			throw SQLiteException.New(result, SQLite3.GetErrmsg(_handle));
 		return false;
 	}
 
