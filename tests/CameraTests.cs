@@ -79,6 +79,12 @@ namespace Cyrivan.Tests
 			Assert.True(pitch > 5f && pitch <= 30.01f);
 			Frames(60, 0.1f);
 			Assert.InRange(Pitch(FromHead), 29f, 30.01f);
+
+			// Each frame of input adds 2 * 15 * 0.1 = 3 degrees to the target pitch, which stops at
+			// 27, the last step inside the clamp; once the mouse rests the camera settles there.
+			Input.SetAxis("Mouse Y", 0f);
+			Frames(60, 0.1f);
+			Assert.InRange(Pitch(FromHead), 26.9f, 27.1f);
 		}
 
 		[Fact]

@@ -97,7 +97,8 @@ namespace Cyrivan.CameraSystemNs
         [ContextMenu("Apply Modify")]
         protected void ApplyModify()
         {
-            mArgumentSandbox.Record(this);
+            if (mArgumentSandbox != null)
+                mArgumentSandbox.Record(this);
         }
 
         object ICameraExtendable.GetHandler()
@@ -214,7 +215,7 @@ namespace Cyrivan.CameraSystemNs
         {
             bool result = false;
             float pitch = GetPitchAngle(referenceForward, relativePitchAngle);
-            float finalPitchAngle = pitch + relativePitchAngle;
+            float finalPitchAngle = pitch;
             if (finalPitchAngle <= minAngle || finalPitchAngle >= maxAngle)
             {
                 result = true;
@@ -235,7 +236,7 @@ namespace Cyrivan.CameraSystemNs
             Vector3 rotateAxis = Vector3.Cross(referenceRight, referenceUp).normalized;
 
             float pitch = GetPitchAngle(referenceForward, relativePitchAngle);
-            float finalPitchAngle = pitch + relativePitchAngle;
+            float finalPitchAngle = pitch;
             finalPitchAngle = Mathf.Clamp(finalPitchAngle, minAngle, maxAngle);
             Quaternion rotation;
             rotation = Quaternion.AngleAxis(finalPitchAngle, rotateAxis);
