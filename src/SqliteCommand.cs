@@ -32,6 +32,7 @@ public class SqliteCommand
 	public SqliteDataReader ExecuteReader (string quary)
 	{
 		SqliteDataReader reader = new SqliteDataReader ();
+		CommandText = quary;
 		// The reader shares this object's wrapped command.
 		reader.SetCmd(_command);
 		return reader;

@@ -25,6 +25,6 @@ public class SqliteConnection
 
 	public void Close ()
 	{
-		
+		_conn.Close ();
 	}
 }

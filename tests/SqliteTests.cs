@@ -39,6 +39,11 @@ namespace Cyrivan.Tests
 			while (reader.Read())
 				rows.Add(reader.GetString(reader.GetOrdinal("name")) + reader.GetInt32(reader.GetOrdinal("level")));
 			Assert.Equal(new[] { "shield1", "bow2", "sword3" }, rows);
+
+			// The query may also be given to ExecuteReader alone.
+			reader = new SqliteConnection(MakeDatabase()).CreateCommand().ExecuteReader("SELECT name FROM item WHERE level = 2");
+			Assert.True(reader.Read());
+			Assert.Equal("bow", reader.GetString(0));
 		}
 
 		[Fact]
