@@ -162,12 +162,14 @@ public class OptionItemCtr : MonoBehaviour
 		{
 			mainTerrain.heightmapPixelError = mPixelError;
 			mainTerrain.basemapDistance = mDistance;
+			mainTerrain.Flush();
 		}
 
 		if(waterTerrain != null)
 		{
 			waterTerrain.heightmapPixelError = wPixelError;
 			waterTerrain.basemapDistance = wDistance;
+			waterTerrain.Flush();
 		}
 
 		if(screenFog != null)
