@@ -27,7 +27,11 @@ namespace Cyrivan
 			// frame.
 			for (int index = 0; index < mList.Count; index++)
 			{
-				mList[index].Update();
+				IUpdatabele item = mList[index];
+				item.Update();
+				// An item unregistered during its Update shifts the next one into this index.
+				if (index >= mList.Count || mList[index] != item)
+					index--;
 			}
 		}
 	}

@@ -52,7 +52,10 @@ namespace Cyrivan
 			p.StandardInput.WriteLine (command);
 			p.StandardInput.WriteLine("exit");
 
-			return p.StandardOutput.ReadToEnd();	//获取cmd窗口的输出信息
+			string output = p.StandardOutput.ReadToEnd();	//获取cmd窗口的输出信息
+			p.WaitForExit();
+			p.Dispose();
+			return output;
 		}
 
 		public static string GetSvnRevision()
