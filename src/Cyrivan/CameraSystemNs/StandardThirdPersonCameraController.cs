@@ -145,7 +145,7 @@ namespace Cyrivan.CameraSystemNs
             this.mCurrentPitchAngle = 0f;
             this.mHeadAngle = 0f;
             this.mPitchAngle = 0f;
-            this.mCacheDir = ((cameraSpecifiedDirectionArg == null) ? null : new UnityEngine.Vector3?(cameraSpecifiedDirectionArg.Direction));
+            this.mCacheDir = ((cameraSpecifiedDirectionArg == null) ? null : cameraSpecifiedDirectionArg.Direction);
             if (this.mCacheDir != null && this.IsPitchLimited(this.mCacheDir.Value, 0f, this.pitchClamp.x, this.pitchClamp.y))
             {
                 this.mCacheDir = null;
@@ -176,38 +176,37 @@ namespace Cyrivan.CameraSystemNs
             // Input is zeroed while the CameraManager blends between cameras, so the blend ends at
             // an undisturbed orbit. The deltas are doubled before clamping, so a raw delta of 15
             // becomes 30 and is then clamped to 20.
-            float num = (!CameraManager.Instance.IsBlending) ? (this.mInputSource.DeltaH * 2f) : 0f;
-            float num2 = (!CameraManager.Instance.IsBlending) ? (-this.mInputSource.DeltaV * 2f) : 0f;
-            num = UnityEngine.Mathf.Clamp(num, -this.scrollDeltaLimit, this.scrollDeltaLimit);
-            num2 = UnityEngine.Mathf.Clamp(num2, -this.scrollDeltaLimit, this.scrollDeltaLimit);
-            UnityEngine.Vector3 vector = this.mFocusTargetTransform.position + this.offset;
+            float deltaH = (!CameraManager.Instance.IsBlending) ? (this.mInputSource.DeltaH * 2f) : 0f;
+            float deltaV = (!CameraManager.Instance.IsBlending) ? (-this.mInputSource.DeltaV * 2f) : 0f;
+            deltaH = UnityEngine.Mathf.Clamp(deltaH, -this.scrollDeltaLimit, this.scrollDeltaLimit);
+            deltaV = UnityEngine.Mathf.Clamp(deltaV, -this.scrollDeltaLimit, this.scrollDeltaLimit);
+            UnityEngine.Vector3 focusPosition = this.mFocusTargetTransform.position + this.offset;
             float finalDistance = this.GetFinalDistance(cameraAgent);
             this.mDebug_Distance = finalDistance;
-            UnityEngine.Vector3 vector2 = default(UnityEngine.Vector3);
             // Without a cached direction, the current camera offset is taken as the base. If that
             // offset is at or past a pitch limit, it is flattened onto the horizontal plane,
             // giving a base pitch of 0 that the clamp can always reach.
             if (this.mCacheDir == null)
             {
-                vector2 = cameraAgent.Position - vector;
-                vector2 = vector2.normalized * finalDistance;
-                this.mCacheDir = new UnityEngine.Vector3?(vector2.normalized);
+                UnityEngine.Vector3 cameraOffset = cameraAgent.Position - focusPosition;
+                cameraOffset = cameraOffset.normalized * finalDistance;
+                this.mCacheDir = cameraOffset.normalized;
                 if (this.IsPitchLimited(this.mCacheDir.Value, 0f, this.pitchClamp.x, this.pitchClamp.y))
                 {
                     if (this.isDebug)
                     {
                         UnityEngine.Debug.DrawRay(this.mFocusTargetTransform.position, this.mCacheDir.Value, UnityEngine.Color.red, 1f);
                     }
-                    this.mCacheDir = new UnityEngine.Vector3?(UnityEngine.Vector3.ProjectOnPlane(this.mCacheDir.Value, UnityEngine.Physics.gravity.normalized).normalized);
+                    this.mCacheDir = UnityEngine.Vector3.ProjectOnPlane(this.mCacheDir.Value, UnityEngine.Physics.gravity.normalized).normalized;
                     if (this.isDebug)
                     {
                         UnityEngine.Debug.DrawRay(this.mFocusTargetTransform.position, this.mCacheDir.Value, UnityEngine.Color.green, 1f);
                     }
                 }
             }
-            float translation = this.mouseDeltaXAcce * UnityEngine.Time.smoothDeltaTime;
-            float translation2 = this.mouseDeltaYAcce * UnityEngine.Time.smoothDeltaTime;
-            this.mHeadAngle += num * translation;
+            float headGain = this.mouseDeltaXAcce * UnityEngine.Time.smoothDeltaTime;
+            float pitchGain = this.mouseDeltaYAcce * UnityEngine.Time.smoothDeltaTime;
+            this.mHeadAngle += deltaH * headGain;
             // A last angle of exactly 0 counts as unset and is seeded from the current angle. That
             // value feeds into the last-last angle, which sets the velocity term of the smoothing.
             this.mLastHeadAngle = (UnityEngine.Mathf.Approximately(this.mLastHeadAngle, 0f) ? this.mCurrentHeadAngle : this.mLastHeadAngle);
@@ -220,29 +219,28 @@ namespace Cyrivan.CameraSystemNs
             // The pitch target is committed only while it stays inside the clamp. The smoothing
             // still heads toward the unclamped candidate this frame, and PitchLimit clamps the
             // resulting direction afterward.
-            float num3 = this.mPitchAngle + num2 * translation2;
-            if (!this.IsPitchLimited(this.mCacheDir.Value, num3, this.pitchClamp.x, this.pitchClamp.y))
+            float nextPitchAngle = this.mPitchAngle + deltaV * pitchGain;
+            if (!this.IsPitchLimited(this.mCacheDir.Value, nextPitchAngle, this.pitchClamp.x, this.pitchClamp.y))
             {
-                this.mPitchAngle = num3;
+                this.mPitchAngle = nextPitchAngle;
             }
             this.mLastPitchAngle = (UnityEngine.Mathf.Approximately(this.mLastPitchAngle, 0f) ? this.mCurrentPitchAngle : this.mLastPitchAngle);
             // The velocity scale here is 0.001 instead of the 0.01 used for the head axis, which
             // damps pitch more strongly.
-            this.mCurrentPitchAngle = CameraUtility.CameraAngleSmoothing(this.mCurrentPitchAngle, num3, UnityEngine.Mathf.Abs((this.mCurrentPitchAngle - this.mLastLastPitchAngle) * 0.001f), this.sensitivitySetting.pitchSensitivityM, this.sensitivitySetting.pitchSensitivityB, this.sensitivitySetting.pitchSensitivityK);
+            this.mCurrentPitchAngle = CameraUtility.CameraAngleSmoothing(this.mCurrentPitchAngle, nextPitchAngle, UnityEngine.Mathf.Abs((this.mCurrentPitchAngle - this.mLastLastPitchAngle) * 0.001f), this.sensitivitySetting.pitchSensitivityM, this.sensitivitySetting.pitchSensitivityB, this.sensitivitySetting.pitchSensitivityK);
             this.mLastLastPitchAngle = this.mLastPitchAngle;
             this.mLastPitchAngle = this.mCurrentPitchAngle;
-            UnityEngine.Vector3 vector3 = this.PitchLimit(this.mCacheDir.Value, this.mCurrentPitchAngle, this.pitchClamp.x, this.pitchClamp.y);
-            UnityEngine.Vector3 vector4 = -UnityEngine.Physics.gravity.normalized;
-            UnityEngine.Quaternion quaternion = UnityEngine.Quaternion.AngleAxis(this.mCurrentHeadAngle, vector4);
-            UnityEngine.Vector3 vector5 = quaternion * vector3;
-            UnityEngine.Vector3 position = vector + vector5 * finalDistance;
-            cameraAgent.Position = position;
+            UnityEngine.Vector3 pitchDir = this.PitchLimit(this.mCacheDir.Value, this.mCurrentPitchAngle, this.pitchClamp.x, this.pitchClamp.y);
+            UnityEngine.Vector3 up = -UnityEngine.Physics.gravity.normalized;
+            UnityEngine.Quaternion headRotation = UnityEngine.Quaternion.AngleAxis(this.mCurrentHeadAngle, up);
+            UnityEngine.Vector3 cameraDir = headRotation * pitchDir;
+            cameraAgent.Position = focusPosition + cameraDir * finalDistance;
             cameraAgent.FieldOfView = this.fieldOfView;
             // A zero vector cannot be used as a forward direction, so the previous orientation is
             // kept in that case.
-            if (vector5 != UnityEngine.Vector3.zero)
+            if (cameraDir != UnityEngine.Vector3.zero)
             {
-                cameraAgent.Forward = -vector5;
+                cameraAgent.Forward = -cameraDir;
             }
             // afterOffset is applied in camera space after orientation, for example an x of 0.5
             // shifts half a unit to the camera's right for an over-the-shoulder view. It moves
