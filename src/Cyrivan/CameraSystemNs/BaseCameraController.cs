@@ -214,8 +214,7 @@ namespace Cyrivan.CameraSystemNs
         protected bool IsPitchLimited(Vector3 referenceForward, float relativePitchAngle, float minAngle, float maxAngle)
         {
             bool result = false;
-            float pitch = GetPitchAngle(referenceForward, relativePitchAngle);
-            float finalPitchAngle = pitch;
+            float finalPitchAngle = GetPitchAngle(referenceForward, relativePitchAngle);
             if (finalPitchAngle <= minAngle || finalPitchAngle >= maxAngle)
             {
                 result = true;
@@ -230,17 +229,14 @@ namespace Cyrivan.CameraSystemNs
         protected Vector3 PitchLimit(Vector3 referenceForward, float relativePitchAngle, float minAngle, float maxAngle)
         {
             Vector3 referenceUp = -Physics.gravity.normalized;
-            // Despite its name, this is the horizontal component of the reference direction. A
-            // purely vertical reference gives a zero vector here.
-            Vector3 referenceRight = Vector3.ProjectOnPlane(referenceForward, referenceUp).normalized;
-            Vector3 rotateAxis = Vector3.Cross(referenceRight, referenceUp).normalized;
+            // A purely vertical reference gives a zero vector here.
+            Vector3 referenceHorizontal = Vector3.ProjectOnPlane(referenceForward, referenceUp).normalized;
+            Vector3 rotateAxis = Vector3.Cross(referenceHorizontal, referenceUp).normalized;
 
-            float pitch = GetPitchAngle(referenceForward, relativePitchAngle);
-            float finalPitchAngle = pitch;
+            float finalPitchAngle = GetPitchAngle(referenceForward, relativePitchAngle);
             finalPitchAngle = Mathf.Clamp(finalPitchAngle, minAngle, maxAngle);
-            Quaternion rotation;
-            rotation = Quaternion.AngleAxis(finalPitchAngle, rotateAxis);
-            return (rotation * referenceRight).normalized;
+            Quaternion rotation = Quaternion.AngleAxis(finalPitchAngle, rotateAxis);
+            return (rotation * referenceHorizontal).normalized;
         }
 
         /// <summary>
@@ -251,14 +247,13 @@ namespace Cyrivan.CameraSystemNs
         private float GetPitchAngle(Vector3 referenceForward, float relativePitch)
         {
             Vector3 referenceUp = -Physics.gravity.normalized;
-            Vector3 referenceRight = Vector3.ProjectOnPlane(referenceForward, referenceUp).normalized;
-            Vector3 rotateAxis = Vector3.Cross(referenceRight, referenceUp).normalized;
-            Vector3 defaultForward = Vector3.ProjectOnPlane(referenceRight, rotateAxis);
+            Vector3 referenceHorizontal = Vector3.ProjectOnPlane(referenceForward, referenceUp).normalized;
+            Vector3 rotateAxis = Vector3.Cross(referenceHorizontal, referenceUp).normalized;
+            Vector3 defaultForward = Vector3.ProjectOnPlane(referenceHorizontal, rotateAxis);
             Vector3 currentForward = Vector3.ProjectOnPlane(referenceForward, rotateAxis);
             int sign = defaultForward.y < currentForward.y ? 1 : -1;
             float pitch = Vector3.Angle(defaultForward, currentForward) * sign;
-            float finalPitchAngle = pitch + relativePitch;
-            return finalPitchAngle;
+            return pitch + relativePitch;
         }
     }
 
