@@ -106,23 +106,21 @@ public class OptionItemCtr : MonoBehaviour
 	{
 		if(mainCamera != null)
 		{
-			// These numbers match OptionsMgr.FastestGraphicSetting and
-			// OptionsMgr.GetCameraFarclip; keep them in step.
-			mainCamera.farClipPlane = 300;
+			mainCamera.farClipPlane = OptionsMgr.FastestGraphicSetting.CamFarClip;
 		}
 
 		if(mainTerrain != null)
 		{
-			mainTerrain.heightmapPixelError = 200;
-			mainTerrain.basemapDistance = 96;
+			mainTerrain.heightmapPixelError = OptionsMgr.FastestGraphicSetting.MainTerrain_PixelError;
+			mainTerrain.basemapDistance = OptionsMgr.FastestGraphicSetting.MainTerrain_Distance;
 			// Flush pushes the changed pixel error and basemap distance to the terrain.
 			mainTerrain.Flush();
 		}
 
 		if(waterTerrain != null)
 		{
-			waterTerrain.heightmapPixelError = 200;
-			waterTerrain.basemapDistance = 320;
+			waterTerrain.heightmapPixelError = OptionsMgr.FastestGraphicSetting.WaterTerrain_PixelError;
+			waterTerrain.basemapDistance = OptionsMgr.FastestGraphicSetting.WaterTerrain_Distance;
 			waterTerrain.Flush();
 		}
 

@@ -206,7 +206,7 @@ namespace Cyrivan.OptionNs
 			QualitySettings.vSyncCount = VerticalSync ? 1 : 0;
 			// The stored value is an exponent: 1 gives 2, 2 gives 4.
 			QualitySettings.antiAliasing = 1 << (int)AntiAlising;
-			QualitySettings.masterTextureLimit = (int)TextureQuality;
+			QualitySettings.masterTextureLimit = TextureQuality;
 
 			QualitySettings.shadowResolution = (ShadowResolution)(int)ShadowQuality;
 		}
@@ -242,10 +242,6 @@ namespace Cyrivan.OptionNs
 			SaveAllData();
 		}
 		
-		/// <summary>
-		/// These values match the literals in Graphic_ApplyFastestMode and
-		/// OptionItemCtr.AppFastMode; change them together.
-		/// </summary>
 		public struct FastestGraphicSetting
 		{
 			public const float NormalShadowDistance = 400;
@@ -267,16 +263,16 @@ namespace Cyrivan.OptionNs
 			
 			if(isFast)
 			{
-				QualitySettings.shadowDistance = 5;
-				CccLod.DistanceBias = 1;
-				CccLod.LevelBias = 3;
+				QualitySettings.shadowDistance = FastestGraphicSetting.ShadowDistance;
+				CccLod.DistanceBias = FastestGraphicSetting.CustomLodDistanceBias;
+				CccLod.LevelBias = FastestGraphicSetting.CustomLodLevelBias;
 			}
 			else
 			{
 				// Example: at level 3, t = 0.5 * 1.32 = 0.66, so shadows reach 5 + 395 * 0.66 ≈
 				// 266. From level 5 up, t is clamped to 1, giving 400.
 				float clampVal = Mathf.Clamp01(QualitySettings.GetQualityLevel()/6f) * 1.32f;
-				float shadowDistance = Mathf.Lerp(5,400,clampVal);
+				float shadowDistance = Mathf.Lerp(FastestGraphicSetting.ShadowDistance,FastestGraphicSetting.NormalShadowDistance,clampVal);
 				QualitySettings.shadowDistance = shadowDistance;
 				CccLod.DistanceBias = 1;
 				int qualityLevel = QualitySettings.GetQualityLevel();
@@ -328,7 +324,7 @@ namespace Cyrivan.OptionNs
 		{
 			if(FastestMode)
 			{
-				return 300;
+				return FastestGraphicSetting.CamFarClip;
 			}
 			
 			// The input is bounded to 0.32–3500 before blending, so the result never exceeds 3500.
