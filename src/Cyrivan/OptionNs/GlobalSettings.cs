@@ -102,7 +102,7 @@ public class OptionItemCtr : MonoBehaviour
 		}
 	}
 
-	private void AppFastMode()
+	private void ApplyFastMode()
 	{
 		if(mainCamera != null)
 		{
@@ -199,7 +199,7 @@ public class OptionItemCtr : MonoBehaviour
 	{
 		if(fastestMode)
 		{
-			AppFastMode();
+			ApplyFastMode();
 		}
 		else
 		{

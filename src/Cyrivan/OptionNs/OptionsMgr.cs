@@ -318,7 +318,7 @@ namespace Cyrivan.OptionNs
 		#endregion
 
 		/// <summary>
-		/// This must give the same far clip as OptionItemCtr.ApplyNormalMode and AppFastMode.
+		/// This must give the same far clip as OptionItemCtr.ApplyNormalMode and ApplyFastMode.
 		/// </summary>
 		public float GetCameraFarclip(float farClip)
 		{
